@@ -1,0 +1,9 @@
+  namespace init
+  {
+      /// <summary>
+      /// Empty type with no members.
+      /// </summary>
+      class EventArrivedEventArgs
+      {
+      }
+  }

@@ -1,0 +1,12 @@
+using panacea___init.Entity;
+
+namespace panacea___init.Entity
+{
+    /// <summary>
+    /// Mirrors the top-level "machine_configuration" section of the settings file.
+    /// </summary>
+    class Settings
+    {
+        MachineConfiguration machine_configuration;
+    }
+}
