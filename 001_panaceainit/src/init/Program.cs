@@ -25,6 +25,9 @@
               // Change drive letters
               Disk.run();
 
+              // Rename the machine from the settings file on Z:
+              panacea___init.Computer.Hostname.Run();
+
               //set High Performance
               PowerPlanManager.setHighPerformance();
 

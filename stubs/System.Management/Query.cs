@@ -1,0 +1,41 @@
+// Stand-in for Windows Management Instrumentation (WMI): the query and scope types the program builds.
+namespace System.Management
+{
+  public class ManagementScope
+  {
+    // The store holds every WMI namespace in one file, so the path is not used.
+    public ManagementScope(string path) { }
+  }
+
+  public class ObjectQuery
+  {
+    public ObjectQuery(string query) { QueryString = query; }
+
+    public string QueryString { get; }
+  }
+
+  public class SelectQuery : ObjectQuery
+  {
+    public SelectQuery(string query) : base(query) { }
+  }
+
+  public class ManagementObjectSearcher
+  {
+    private readonly ObjectQuery query;
+
+    public ManagementObjectSearcher(ObjectQuery query) { this.query = query; }
+
+    public ManagementObjectSearcher(ManagementScope scope, ObjectQuery query) : this(query) { }
+
+    public ManagementObjectCollection Get() => WmiStore.Select(query.QueryString);
+  }
+
+  public class ManagementClass
+  {
+    private readonly string className;
+
+    public ManagementClass(string className) { this.className = className; }
+
+    public ManagementObjectCollection GetInstances() => WmiStore.Select("SELECT * FROM " + className);
+  }
+}
