@@ -27,6 +27,7 @@ public class Terminal
     while (!File.Exists(Path.Combine(dir, "stubs", "wmi.json")))
       dir = Path.GetDirectoryName(dir);
     var stubs = Path.Combine(dir, "stubs");
+    // WMIC.exe and shutdown.exe are looked up on PATH.
     Environment.SetEnvironmentVariable("PATH", stubs + ":" + Environment.GetEnvironmentVariable("PATH"));
     return stubs;
   }
