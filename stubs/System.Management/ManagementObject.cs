@@ -51,8 +51,7 @@ namespace System.Management
     {
       JsonObject store = WmiStore.Load();
       JsonArray instances = WmiStore.Instances(store, className);
-      string letter = GetPropertyValue("DriveLetter") as string;
-      if (className.Equals("Win32_Volume", StringComparison.OrdinalIgnoreCase) && letter != null)
+      if (className.Equals("Win32_Volume", StringComparison.OrdinalIgnoreCase) && GetPropertyValue("DriveLetter") is string letter)
       {
         for (int i = 0; i < instances.Count; i++)
         {
