@@ -55,8 +55,7 @@ namespace System.Management
       {
         for (int i = 0; i < instances.Count; i++)
         {
-          if (i != index && string.Equals(WmiStore.Find((JsonObject)instances[i], "DriveLetter")?.ToString(),
-                letter, StringComparison.OrdinalIgnoreCase))
+          if (i != index && WmiStore.Matches((JsonObject)instances[i], "DriveLetter", letter))
             throw new InvalidOperationException($"Drive letter {letter} is already in use");
         }
       }

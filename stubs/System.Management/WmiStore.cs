@@ -26,6 +26,10 @@ namespace System.Management
 
     internal static JsonNode Find(JsonObject o, string name) => Key(o, name) is string k ? o[k] : null;
 
+    // WQL compares strings without regard to case.
+    internal static bool Matches(JsonObject o, string name, string value) =>
+      string.Equals(Find(o, name)?.ToString(), value, StringComparison.OrdinalIgnoreCase);
+
     internal static void Set(JsonObject o, string name, JsonNode value) => o[Key(o, name) ?? name] = value;
 
     internal static JsonArray Instances(JsonObject store, string className) =>
@@ -44,8 +48,7 @@ namespace System.Management
       for (int i = 0; i < instances.Count; i++)
       {
         var properties = (JsonObject)instances[i];
-        if (!m.Groups[2].Success || string.Equals(Find(properties, m.Groups[2].Value)?.ToString(),
-              m.Groups[3].Value, StringComparison.OrdinalIgnoreCase))
+        if (!m.Groups[2].Success || Matches(properties, m.Groups[2].Value, m.Groups[3].Value))
           found.Add(new ManagementObject(className, i, properties));
       }
       return new ManagementObjectCollection(found);
