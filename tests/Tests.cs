@@ -94,6 +94,12 @@ public class Terminal
     NewTerminal();
     var id = (string)Store()["Win32_Processor"][0]["ProcessorId"];
     Assert.Equal(Convert.ToHexString(MD5.HashData(Encoding.ASCII.GetBytes(id))), init.Program.createUUID());
+
+    // Virtual machines often report no processor id.
+    var store = Store();
+    store["Win32_Processor"][0]["ProcessorId"] = null;
+    File.WriteAllText(Environment.GetEnvironmentVariable("WMI_STORE"), store.ToJsonString());
+    Assert.Equal(Convert.ToHexString(MD5.HashData(Array.Empty<byte>())), init.Program.createUUID());
   }
 
   [Fact]
@@ -142,12 +148,20 @@ public class Terminal
   public void MachineIsRenamedThroughWmicOnlyWithAValidName()
   {
     var dir = NewTerminal();
-    var output = Output(() => Hostname.SetMachineName("H'A 2"), dir);
+    // Run restarts the machine only when the name was taken.
+    var output = Output(() => Assert.False(Hostname.SetMachineName("H'A 2")), dir);
     Assert.Contains("Invalid machine name. Not Renaming", output);
     Assert.False(File.Exists(Path.Combine(dir, "hostname")));
 
-    Output(() => Hostname.SetMachineName("HA214B"), dir);
+    Output(() => Assert.True(Hostname.SetMachineName("HA214B")), dir);
     Assert.Equal("HA214B\n", File.ReadAllText(Path.Combine(dir, "hostname")));
+  }
+
+  // Waits until the output holds `until`, at most `seconds`.
+  static void WaitFor(Func<string> output, string until, int seconds = 60)
+  {
+    for (int i = 0; i < seconds * 10 && !output().Contains(until); i++)
+      Thread.Sleep(100);
   }
 
   // Runs the built program in a terminal's working directory until the output holds `until`.
@@ -161,20 +175,33 @@ public class Terminal
     program.OutputDataReceived += (_, e) => { lock (output) output.AppendLine(e.Data); };
     program.BeginOutputReadLine();
     string Read() { lock (output) return output.ToString(); }
-    for (int i = 0; i < 600 && !Read().Contains(until); i++)
-      Thread.Sleep(100);
+    WaitFor(Read, until);
     return (program, Read);
   }
 
   [Fact]
   public void StartUpRunsTheUpdaterThenWatchesTheLauncher()
   {
-    var (program, output) = Start(NewTerminal(), "PanaceaLauncher.exe has Exited");
+    var dir = NewTerminal();
+    var (program, output) = Start(dir, "PanaceaLauncher.exe has Exited");
+
+    // A launcher started by other means during the two-minute wait is watched, and no second one
+    // starts beside it.
+    File.Copy("/bin/sleep", Path.Combine(dir, "PanaceaLauncher"));
+    using var found = Process.Start(Path.Combine(dir, "PanaceaLauncher"), "600");
+    WaitFor(output, "Watching new instances", 130);
+    Thread.Sleep(2000);
+    var watching = output();
+    found.Kill();
+    WaitFor(() => output().Substring(watching.Length), "Process has started");
     program.Kill(true);
-    Assert.Contains("No Need to Rename Machine", output());
-    Assert.Contains("TELVERIX.Updater stand-in started", output());
-    Assert.Contains("Process has started", output());
-    Assert.Contains(LauncherPath + " has Exited", output());
+    Assert.Contains("No Need to Rename Machine", watching);
+    Assert.Contains("TELVERIX.Updater stand-in started", watching);
+    Assert.Contains("Process has started", watching);
+    Assert.Contains(LauncherPath + " has Exited", watching);
+    Assert.Contains("Watching new instances", watching);
+    Assert.DoesNotContain("Process has started", watching.Substring(watching.IndexOf("Watching new instances")));
+    Assert.Contains("Process has started", output().Substring(watching.Length));
   }
 
   [Fact]

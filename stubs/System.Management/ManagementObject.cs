@@ -6,7 +6,7 @@ using System.Text.Json.Nodes;
 
 namespace System.Management
 {
-  public class ManagementObject
+  public class ManagementObject : IDisposable
   {
     private readonly string className;
     private readonly int index;
@@ -75,6 +75,9 @@ namespace System.Management
       WmiStore.Save(store);
       return null;
     }
+
+    // Holds nothing to release: the store is read and written whole on each call.
+    public void Dispose() { }
   }
 
   public class PropertyDataCollection
@@ -93,7 +96,7 @@ namespace System.Management
     public object Value { get; }
   }
 
-  public class ManagementObjectCollection : IEnumerable<ManagementObject>
+  public class ManagementObjectCollection : IEnumerable<ManagementObject>, IDisposable
   {
     private readonly List<ManagementObject> objects;
 
@@ -102,5 +105,7 @@ namespace System.Management
     public IEnumerator<ManagementObject> GetEnumerator() => objects.GetEnumerator();
 
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+    public void Dispose() { }
   }
 }

@@ -19,7 +19,7 @@ namespace System.Management
     public SelectQuery(string query) : base(query) { }
   }
 
-  public class ManagementObjectSearcher
+  public class ManagementObjectSearcher : IDisposable
   {
     private readonly ObjectQuery query;
 
@@ -28,6 +28,9 @@ namespace System.Management
     public ManagementObjectSearcher(ManagementScope scope, ObjectQuery query) : this(query) { }
 
     public ManagementObjectCollection Get() => WmiStore.Select(query.QueryString);
+
+    // Holds nothing to release: the store is read and written whole on each call.
+    public void Dispose() { }
   }
 
   public class ManagementClass

@@ -98,16 +98,17 @@
                 // attempt.
                 System.Threading.Thread.Sleep(120000);
 
-                // Finds a launcher instance that appeared during the wait; the loop starts a new
-                // one on the next pass whether or not one was found.
+                // Finds a launcher instance that appeared during the wait; a found one is watched
+                // until it exits, and the next pass then starts a new one.
                 int processid = isProcessAlive("PanaceaLauncher.exe");
 
                 if(processid > 0)
                 {
-                  Process p2 = Process.GetProcessById(processid); 
+                  using Process p2 = Process.GetProcessById(processid); 
 
                   Console.WriteLine($"Process has exited but after waiting {2} min{"s"} another instances is available");
                   Console.WriteLine("Watching new instances");
+                  p2.WaitForExit();
                 }
             }
         }
@@ -123,7 +124,7 @@
             // Without the shell, FileName must be a path to an executable file, not a document or
             // verb.
             startinfoA.UseShellExecute = false;
-            Process p = Process.Start(startinfoA);
+            using Process p = Process.Start(startinfoA);
 
             if (p != null && !p.HasExited)
             {
@@ -154,7 +155,10 @@
             }
             // Returns the id of the first match only, or -1 when none runs; callers test for a
             // value above zero.
-            return (processes.Length != 0) ? processes[0].Id : -1;  // return if an instance is available
+            int id = (processes.Length != 0) ? processes[0].Id : -1;  // return if an instance is available
+            foreach (Process process in processes)
+                process.Dispose();
+            return id;
         }
 
         static void ProcessExited(object sender, System.EventArgs e)
@@ -182,7 +186,7 @@
           // count.
           foreach (ManagementObject mo in moc)
           {
-              cpuInfo = mo.Properties["processorID"].Value.ToString();
+              cpuInfo = mo.Properties["processorID"].Value?.ToString() ?? string.Empty;
               break;
           }
           //Convert the Id to MD5 Hash

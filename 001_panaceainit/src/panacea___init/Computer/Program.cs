@@ -31,10 +31,10 @@ namespace panacea___init.Computer
                 if (hostname != "image")
                 {
                     Console.WriteLine("Renaming");
-                    SetMachineName(hostname);
                     // The new name only takes effect after a reboot, so the restart follows the
-                    // rename at once with no delay.
-                    Process.Start("shutdown.exe", "/r /t 0");
+                    // rename at once with no delay; a refused name restarts nothing.
+                    if (SetMachineName(hostname))
+                        Process.Start("shutdown.exe", "/r /t 0");
                 }
                 else
                 {
@@ -100,14 +100,14 @@ namespace panacea___init.Computer
             }
         }
 
-        public static void SetMachineName(string newName)
+        public static bool SetMachineName(string newName)
         {
             // Only letters, digits and hyphens are accepted, which also keeps quotes and spaces
             // out of the WMIC command line.
             if (string.IsNullOrEmpty(newName) || !Regex.IsMatch(newName, "^[A-Za-z0-9-]+$"))
             {
                 Console.WriteLine("Invalid machine name. Not Renaming");
-                return;
+                return false;
             }
 
             // New process to rename COMPUTER*.
@@ -123,6 +123,7 @@ namespace panacea___init.Computer
                 // Waits so the rename finishes before Run starts the restart.
                 process.WaitForExit();
             }
+            return true;
         }
     }
 }

@@ -15,8 +15,8 @@
           {
               ManagementScope scope = new ManagementScope(@"\\localhost\root\cimv2\power");
               ObjectQuery query = new ObjectQuery("SELECT * FROM Win32_PowerPlan");
-              ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, query);
-              ManagementObjectCollection col = searcher.Get();
+              using ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, query);
+              using ManagementObjectCollection col = searcher.Get();
               foreach (ManagementObject mo in col)
               {
                   Console.WriteLine(mo.GetPropertyValue("ElementName"));
@@ -26,6 +26,7 @@
                       Console.WriteLine("Setting Property");
                       mo.InvokeMethod("Activate", new Array[] { });
                   }
+                  mo.Dispose();
 
               }
           }

@@ -5,7 +5,7 @@
       {
           public static void Run()
           {
-              Process P = new Process();
+              using Process P = new Process();
               ProcessStartInfo psi = new ProcessStartInfo();
               psi.FileName = @"P:\Panacea\Updater\TELVERIX.Updater.exe";
               P.StartInfo = psi;
