@@ -83,7 +83,7 @@
         {
             // Endless loop: each pass starts the launcher, blocks until it exits, then waits
             // before the next start.
-            while (3 == 3)
+            while (true)
             {
                 try
                 {
@@ -96,7 +96,7 @@
                 }
                 // Waits 120000 ms, that is 2 minutes, between one launcher exit and the next start
                 // attempt.
-                System.Threading.Thread.Sleep(120000);
+                Thread.Sleep(120000);
 
                 // Finds a launcher instance that appeared during the wait; a found one is watched
                 // until it exits, and the next pass then starts a new one.
@@ -106,7 +106,7 @@
                 {
                   using Process p2 = Process.GetProcessById(processid); 
 
-                  Console.WriteLine($"Process has exited but after waiting {2} min{"s"} another instances is available");
+                  Console.WriteLine("Process has exited but after waiting 2 mins another instances is available");
                   Console.WriteLine("Watching new instances");
                   p2.WaitForExit();
                 }
