@@ -104,11 +104,11 @@
 
                 if(processid > 0)
                 {
-                  using Process p2 = Process.GetProcessById(processid); 
+                  using Process instance = Process.GetProcessById(processid); 
 
                   Console.WriteLine("Process has exited but after waiting 2 mins another instances is available");
                   Console.WriteLine("Watching new instances");
-                  p2.WaitForExit();
+                  instance.WaitForExit();
                 }
             }
         }
@@ -119,22 +119,22 @@
         /// </summary>
         static void PanaceaLauncherWatcher()
         {
-            ProcessStartInfo startinfoA = new ProcessStartInfo();
-            startinfoA.FileName = getstate();
+            ProcessStartInfo startInfo = new ProcessStartInfo();
+            startInfo.FileName = getLauncherPath();
             // Without the shell, FileName must be a path to an executable file, not a document or
             // verb.
-            startinfoA.UseShellExecute = false;
-            using Process p = Process.Start(startinfoA);
+            startInfo.UseShellExecute = false;
+            using Process p = Process.Start(startInfo);
 
             if (p != null && !p.HasExited)
             {
                 Console.WriteLine("Process has started");
                 p.WaitForExit();
-                Console.WriteLine($"{getstate()} has Exited");
+                Console.WriteLine($"{getLauncherPath()} has Exited");
             }
             else
             {
-                string exceptionMsg = $"Application: {getstate()} not succesfully started";
+                string exceptionMsg = $"Application: {getLauncherPath()} not succesfully started";
                 Console.WriteLine(exceptionMsg);
                 throw new Exception(exceptionMsg);
             }
@@ -167,7 +167,7 @@
         }
         
 
-        static string getstate()
+        static string getLauncherPath()
         {
           return @"P:\Panacea\Updater\Support\Launcher\PanaceaLauncher.exe";
         }
@@ -193,12 +193,12 @@
           using (System.Security.Cryptography.MD5 md5 =
                  System.Security.Cryptography.MD5.Create())
           {
-              byte[] hash = System.Text.Encoding.ASCII.GetBytes(cpuInfo);
-              byte[] hashenc = md5.ComputeHash(hash);
+              byte[] idBytes = System.Text.Encoding.ASCII.GetBytes(cpuInfo);
+              byte[] hash = md5.ComputeHash(idBytes);
               System.Text.StringBuilder sb = new System.Text.StringBuilder();
-              for (int i = 0; i < hashenc.Length; i++)
+              for (int i = 0; i < hash.Length; i++)
               {
-                  sb.Append(hashenc[i].ToString("X2"));
+                  sb.Append(hash[i].ToString("X2"));
               }
 
                return sb.ToString();
