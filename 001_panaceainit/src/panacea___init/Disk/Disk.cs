@@ -16,11 +16,11 @@
               // Keeps the "X:" part of a root such as "D:\", the form Win32_Volume stores in
               // DriveLetter.
               string driveLetter = drive.Name.Substring(0, 2);
-              SelectQuery query1 = new SelectQuery(string.Format("SELECT * FROM Win32_Volume" +
-                  " WHERE DriveLetter  = '" + driveLetter + "'"));
+              SelectQuery query = new SelectQuery("SELECT * FROM Win32_Volume" +
+                  " WHERE DriveLetter  = '" + driveLetter + "'");
 
-              ManagementObjectSearcher searcher1 = new ManagementObjectSearcher(query1);
-              foreach (ManagementObject result in searcher1.Get())
+              ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
+              foreach (ManagementObject result in searcher.Get())
               {
                   // Loads all properties of the volume before one is changed and written back.
                   result.Get();
@@ -39,7 +39,7 @@
 
           static public void run()
           {
-              DriveInfo[] driveList = System.IO.DriveInfo.GetDrives();
+              DriveInfo[] driveList = DriveInfo.GetDrives();
               // Starts at -1 so the first drive gets index 0; it counts every drive, including
               // skipped ones.
               int cnt = -1;
