@@ -1,4 +1,3 @@
-using panacea___init.Computer;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Diagnostics;
@@ -16,7 +15,7 @@ namespace panacea___init.Computer
     {
         public static void Main()
         {
-            var hostname = LoadHostname("E:\\settings.json");
+            LoadHostname("E:\\settings.json");
         }
 
         public static void Run()

@@ -1,5 +1,3 @@
-using panacea___init.Entity;
-
 namespace panacea___init.Entity
 {
     /// <summary>
