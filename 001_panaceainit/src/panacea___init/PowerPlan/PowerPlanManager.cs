@@ -24,7 +24,7 @@
                   if (mo.GetPropertyValue("ElementName").ToString().ToLower() == performancetype.ToLower())
                   {
                       Console.WriteLine("Setting Property");
-                      mo.InvokeMethod("Activate", new Array[] { });
+                      mo.InvokeMethod("Activate", new object[] { });
                   }
                   mo.Dispose();
 
